@@ -18,6 +18,7 @@ using Jalrelix.EPiServer.UI.Models;
 using Jalrelix.Helpers;
 using Jalrelix.Helpers.Reflection;
 using TypeExtensions = Jalrelix.Helpers.Reflection.TypeExtensions;
+using Filter = Jalrelix.Api.Querying.Filter;
 
 namespace Jalrelix.EPiServer.UI.Controllers
 {

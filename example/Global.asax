@@ -1,0 +1,1 @@
+<%@ Application Inherits="Jalrelix.Example.Global" Language="C#" %>
