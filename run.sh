@@ -79,7 +79,7 @@ case "${1:-}" in
         build
         trap stop EXIT
         start
-        SITE_URL=http://127.0.0.1:$SITE_PORT dotnet test tests/Jalrelix.Tests.csproj -nologo
+        SITE_URL=http://127.0.0.1:$SITE_PORT SERVICE_URL=$SERVICE_URL dotnet test tests/Jalrelix.Tests.csproj -nologo
         ;;
     start)
         build
