@@ -141,7 +141,7 @@ function route(method, url, body, ip) {
   let m;
   if (method === 'GET' && /^\/stats\/query\/latest\/?$/.test(path)) {
     const hits = tracked.slice(-(Number(params.get('size')) || 10)).reverse();
-    return { status: 'ok', latest: hits.length ? hits[0].timestamp : null, hits };
+    return { status: 'ok', latest: hits.length ? hits[0].timestamp : undefined, hits };
   }
   if (method === 'GET' && /^\/stats\/query\/top\/?$/.test(path)) return top(inRange(params), Number(params.get('size')) || 10);
   if (method === 'GET' && /^\/stats\/query\/topnull\/?$/.test(path)) return top(inRange(params).filter(t => t.hits === 0), Number(params.get('size')) || 10);
