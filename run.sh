@@ -11,7 +11,6 @@ FASTCGI_PORT=${FASTCGI_PORT:-9000}
 SERVICE_URL=$(grep -o 'serviceUrl="[^"]*' example/web.config | head -1 | cut -d'"' -f2)
 SERVICE_PORT=$(echo "$SERVICE_URL" | grep -o '[0-9]*/*$' | tr -d /)
 STATS_KEY=$(grep -o 'statsKey="[^"]*' example/web.config | cut -d'"' -f2)
-export MONO_IOMAP=all
 
 build() {
     dotnet build Jalrelix.sln -nologo -v q

@@ -24,8 +24,6 @@ namespace Jalrelix.Api
 
         public string Type { get; set; }
 
-        public double? Score { get; set; }
-
         public T Document { get; set; }
     }
 }

@@ -72,7 +72,6 @@ namespace Jalrelix.Querying
             {
                 Id = (string) x["_id"],
                 Type = (string) x["_type"],
-                Score = (double?) x["_score"],
                 Document = x["_source"].ToObject<TResult>()
             }));
             var facets = json["facets"] as JObject;

@@ -69,12 +69,11 @@ namespace EPiServer.Data.Dynamic
         /// Gives the object an identity when it has none; an object with a stored identity
         /// replaces the stored one.
         /// </summary>
-        public Identity Save(IDynamicData value)
+        public void Save(IDynamicData value)
         {
             if (value.Id == null)
                 value.Id = new Identity();
             items[value.Id] = value;
-            return value.Id;
         }
 
         public IEnumerable<T> LoadAll<T>()

@@ -83,10 +83,7 @@ namespace EPiServer.Shell.Navigation
     {
         public RouteMenuItem(string text, string path, RouteValueDictionary routeValues) : base(text, path)
         {
-            RouteValues = routeValues;
         }
-
-        public RouteValueDictionary RouteValues { get; private set; }
     }
 }
 

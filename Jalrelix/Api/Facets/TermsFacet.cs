@@ -12,16 +12,16 @@ namespace Jalrelix.Api.Facets
     /// </summary>
     public class TermsFacet : Facet, IEnumerable<TermCount>
     {
+        private readonly List<TermCount> terms;
+
         public TermsFacet(IEnumerable<TermCount> terms)
         {
-            Terms = new List<TermCount>(terms);
+            this.terms = new List<TermCount>(terms);
         }
-
-        public List<TermCount> Terms { get; private set; }
 
         public IEnumerator<TermCount> GetEnumerator()
         {
-            return Terms.GetEnumerator();
+            return terms.GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()

@@ -9,27 +9,26 @@ namespace Jalrelix.Api.Querying.Filters
     /// </summary>
     public class OrFilter : Filter
     {
+        private readonly List<Filter> filters = new List<Filter>();
+
         public OrFilter(Filter first, Filter second)
         {
-            Filters = new List<Filter>();
             Add(first);
             Add(second);
         }
-
-        public List<Filter> Filters { get; private set; }
 
         private void Add(Filter filter)
         {
             var orFilter = filter as OrFilter;
             if (orFilter != null)
-                Filters.AddRange(orFilter.Filters);
+                filters.AddRange(orFilter.filters);
             else
-                Filters.Add(filter);
+                filters.Add(filter);
         }
 
         public override JObject ToJson()
         {
-            return new JObject(new JProperty("or", new JArray(Filters.Select(x => x.ToJson()))));
+            return new JObject(new JProperty("or", new JArray(filters.Select(x => x.ToJson()))));
         }
     }
 }

@@ -4,19 +4,18 @@ namespace Jalrelix.Api.Querying.Filters
 {
     public class TermFilter : Filter
     {
+        private readonly string field;
+        private readonly string value;
+
         public TermFilter(string field, string value)
         {
-            Field = field;
-            Value = value;
+            this.field = field;
+            this.value = value;
         }
-
-        public string Field { get; private set; }
-
-        public string Value { get; private set; }
 
         public override JObject ToJson()
         {
-            return new JObject(new JProperty("term", new JObject(new JProperty(Field, Value))));
+            return new JObject(new JProperty("term", new JObject(new JProperty(field, value))));
         }
     }
 }
