@@ -48,6 +48,14 @@ namespace Jalrelix.Example
         }
 
         /// <summary>
+        /// Declares the pages' UTF-8: Mono sends a bare text/html until Response.Charset is set.
+        /// </summary>
+        protected void Application_BeginRequest()
+        {
+            Response.Charset = "utf-8";
+        }
+
+        /// <summary>
         /// Sign-in stand-in: the roles of a user are the appSetting "roles.{name}".
         /// </summary>
         protected void Application_PostAuthenticateRequest(object sender, EventArgs e)

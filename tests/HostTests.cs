@@ -21,6 +21,7 @@ namespace Jalrelix.Tests
 
             Assert.DoesNotContain("<li>", Site.Match(new Site("visitor").Get("/Default.aspx"), "<ul id=\"menu\">([\\s\\S]*)</ul>"));
             Assert.DoesNotContain("<li>", Site.Match(new Site(null).Get("/Default.aspx"), "<ul id=\"menu\">([\\s\\S]*)</ul>"));
+            Assert.Equal("text/html; charset=utf-8", new System.Net.Http.HttpClient().GetAsync(Site.Url + "/Default.aspx").Result.Content.Headers.ContentType.ToString());
         }
 
         [Fact]
