@@ -1,3 +1,6 @@
+using System;
+using System.Net;
+using System.Text.RegularExpressions;
 using System.Web.Mvc;
 using Jalrelix.EPiServer.UI.Controllers;
 using Xunit;
@@ -9,14 +12,16 @@ namespace Jalrelix.Tests
         [Theory]
         [InlineData("Autocomplete", "AddAutocomplete", "Phrase={0}&Priority=3", "<td>{0}</td><td>3</td>")]
         [InlineData("SpellCheck", "AddSpellCheck", "Suggestion={0}&Priority=4", "<td>{0}</td><td>4</td>")]
-        [InlineData("RelatedQueries", "AddRelatedQuery", "Phrase=shoes&Suggestion={0}&Priority=5", "<td>shoes</td><td>{0}</td><td>5</td>")]
+        [InlineData("RelatedQueries", "AddRelatedQuery", "Phrase={0}&Suggestion={0}&Priority=5", "<td>{0}</td><td>{0}</td><td>5</td>")]
         public void AdminAddsListsAndDeletesAnEditorialEntry(string list, string add, string form, string row)
         {
             var site = new Site();
-            var text = Site.Unique("entry");
-            var page = site.Post(Site.Admin + "Optimizations/" + add, string.Format(form, text));
+            // "&", "#" and "+" must reach the service as typed.
+            var text = Site.Unique("salt & c#+");
+            var page = site.Post(Site.Admin + "Optimizations/" + add, string.Format(form, Uri.EscapeDataString(text)));
             Assert.Contains("<h1>", page);
-            var deleteUrl = Site.Match(page, string.Format(row, text) + "<td><a href=\"([^\"]+)\">Delete</a>");
+            text = WebUtility.HtmlEncode(text);
+            var deleteUrl = Site.Match(page, Regex.Escape(string.Format(row, text)) + "<td><a href=\"([^\"]+)\">Delete</a>");
 
             page = site.Get(deleteUrl);
             Assert.Contains("Optimizations/" + list, page);

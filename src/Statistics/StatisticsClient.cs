@@ -252,7 +252,7 @@ namespace Jalrelix.EPiServer.Statistics
         #region Autocomplete
         public StatsResponse InsertEditorialAutoComplete(string autoComplete, int priority)
         {
-            var url = ReadUrl + "/autocomplete?query=" + autoComplete + "&priority="+ priority;
+            var url = ReadUrl + "/autocomplete?query=" + Uri.EscapeDataString(autoComplete) + "&priority="+ priority;
             var respons = ExecuteRequest(url, "PUT");
             var response = JsonConvert.DeserializeObject<StatsResponse>(respons);
 
@@ -312,7 +312,7 @@ namespace Jalrelix.EPiServer.Statistics
 
         public StatsResponse InsertEditorialDidYouMean(string query, string suggestion, int priority)
         {
-            var url = ReadUrl + "/didyoumean?query=" + query + "&suggestion=" + suggestion + "&priority=" + priority;
+            var url = ReadUrl + "/didyoumean?query=" + Uri.EscapeDataString(query) + "&suggestion=" + Uri.EscapeDataString(suggestion) + "&priority=" + priority;
             var respons = ExecuteRequest(url, "PUT");
             var response = JsonConvert.DeserializeObject<StatsResponse>(respons);
 
@@ -359,7 +359,7 @@ namespace Jalrelix.EPiServer.Statistics
 
         public StatsResponse InsertEditorialSpellCheck(string suggestion, int priority)
         {
-            var url = ReadUrl + "/spellcheck?suggestion=" + suggestion + "&priority=" + priority;
+            var url = ReadUrl + "/spellcheck?suggestion=" + Uri.EscapeDataString(suggestion) + "&priority=" + priority;
             var respons = ExecuteRequest(url, "PUT");
             var response = JsonConvert.DeserializeObject<SpellCheckResponse>(respons);
 
