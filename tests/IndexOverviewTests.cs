@@ -4,6 +4,7 @@ using System.Net.Http;
 using System.Web.Mvc;
 using Jalrelix.Api;
 using Jalrelix.EPiServer.UI.Controllers;
+using Jalrelix.EPiServer.UI.Models;
 using Xunit;
 
 namespace Jalrelix.Tests
@@ -64,10 +65,11 @@ namespace Jalrelix.Tests
         public void OnlyAServiceExceptionShowsTheErrorView()
         {
             IExceptionFilter controller = new IndexOverviewController();
-            var context = new ExceptionContext { Exception = Thrown(new ServiceException("down", new Exception("inner"))) };
+            var context = new ExceptionContext { Exception = Thrown(new ServiceException("down & out", new Exception("inner"))) };
             controller.OnException(context);
             Assert.True(context.ExceptionHandled);
             Assert.EndsWith("Views.Shared.Error.aspx", ((ViewResult) context.Result).ViewName);
+            Assert.StartsWith("<p><strong>ServiceException: down &amp; out</strong></p>", ((ErrorModel) ((ViewResult) context.Result).Model).Details);
 
             context = new ExceptionContext { Exception = new InvalidOperationException() };
             controller.OnException(context);

@@ -1,4 +1,5 @@
 using System;
+using System.Web;
 using Jalrelix.Helpers;
 
 namespace Jalrelix.EPiServer.UI.Models
@@ -19,11 +20,11 @@ namespace Jalrelix.EPiServer.UI.Models
             if (ObjectExtensions.IsNotNull(exception))
             {
                 // Builds HTML from the exception type, message and stack trace, turning newlines
-                // into line breaks. The message and trace are inserted without HTML encoding.
+                // into line breaks. The message and trace are HTML-encoded first.
                 this.Details = string.Format("<p><strong>{0}: {1}</strong></p><p>{2}</p>",
                     exception.GetType().Name,
-                    exception.Message.Replace(Environment.NewLine, "<br />"),
-                    exception.StackTrace.Replace(Environment.NewLine, "<br />"));
+                    HttpUtility.HtmlEncode(exception.Message).Replace(Environment.NewLine, "<br />"),
+                    HttpUtility.HtmlEncode(exception.StackTrace).Replace(Environment.NewLine, "<br />"));
             }
         }
 
