@@ -51,6 +51,7 @@ namespace Jalrelix.Tests
             Assert.Equal("{\"country\":\"SE\",\"region\":\"Stockholm\"}", site.Get(Site.Admin + "Statistics/IpLookup?ip=81.2.3.4"));
             Assert.Equal("{\"country\":\"Local/Unknown\"}", site.Get(Site.Admin + "Statistics/IpLookup?ip="));
             Assert.Equal("{\"country\":\"Local/Unknown\"}", site.Get(Site.Admin + "Statistics/IpLookup?ip=127.0.0.1"));
+            Assert.Equal("{\"country\":\"Local/Unknown\"}", site.Get(Site.Admin + "Statistics/IpLookup?ip=10.1.2.3"));
         }
 
         [Fact]

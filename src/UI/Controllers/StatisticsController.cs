@@ -141,12 +141,15 @@ namespace Jalrelix.EPiServer.UI.Controllers
 
 		public JsonResult IpLookup(string ip)
 		{
-			// Empty input and the loopback address are reported as local rather than looked up.
+			// Empty input and the loopback address are reported as local rather than looked up, and an
+			// address with no record as unknown.
 			if (!string.IsNullOrEmpty(ip) && ip != "127.0.0.1") {
 				var provider = Geolocation.Provider as GeolocationProvider;
 				var result = provider.Lookup(IPAddress.Parse(ip));
-				var location = new {country = result.CountryCode, region = result.Region};
-				return Json(location, JsonRequestBehavior.AllowGet);
+				if (result != null) {
+					var location = new {country = result.CountryCode, region = result.Region};
+					return Json(location, JsonRequestBehavior.AllowGet);
+				}
 			}
 			var nothing = new {country = "Local/Unknown"};
 			return Json(nothing, JsonRequestBehavior.AllowGet);
