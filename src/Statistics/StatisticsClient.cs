@@ -196,7 +196,7 @@ namespace Jalrelix.EPiServer.Statistics
 
         public LatestQueryStatsResponse GetLatestQueries(string tag, int size)
         {
-            var url = ReadUrl + "/stats/query/latest?tags=" + tag;
+            var url = ReadUrl + "/stats/query/latest?size=" + size + "&tags=" + tag;
             var respons = ExecuteRequest(url, "GET");
             var response = JsonConvert.DeserializeObject<LatestQueryStatsResponse>(respons);
 
@@ -232,7 +232,7 @@ namespace Jalrelix.EPiServer.Statistics
 
         public QueryStatsResponse GetQuery(string query)
         {
-            var url = ReadUrl + "/stats/hit/query?interval=day";
+            var url = ReadUrl + "/stats/hit/query?interval=day&query=" + Uri.EscapeDataString(query);
             var respons = ExecuteRequest(url, "GET");
             var response = JsonConvert.DeserializeObject<QueryStatsResponse>(respons);
 
@@ -274,7 +274,7 @@ namespace Jalrelix.EPiServer.Statistics
 
         public AutoCompleteResponse GetAutoComplete(string prefix)
         {
-            var url = ReadUrl + "/autocomplete?prefix="+prefix;
+            var url = ReadUrl + "/autocomplete?prefix="+Uri.EscapeDataString(prefix);
             var respons = ExecuteRequest(url, "GET");
             var response = JsonConvert.DeserializeObject<AutoCompleteResponse>(respons);
 
@@ -303,7 +303,7 @@ namespace Jalrelix.EPiServer.Statistics
         #region DidYouMean
         public DidYouMeanResponse GetDidYouMean(string query)
         {
-            var url = ReadUrl + "/didyoumean?query=" + query;
+            var url = ReadUrl + "/didyoumean?query=" + Uri.EscapeDataString(query);
             var respons = ExecuteRequest(url, "GET");
             var response = JsonConvert.DeserializeObject<DidYouMeanResponse>(respons);
 
@@ -341,7 +341,7 @@ namespace Jalrelix.EPiServer.Statistics
         #region SpellCheck
         public SpellCheckResponse GetSpellCheck(string query)
         {
-            var url = ReadUrl + "/spellcheck?query=" + query;
+            var url = ReadUrl + "/spellcheck?query=" + Uri.EscapeDataString(query);
             var respons = ExecuteRequest(url, "GET");
             var response = JsonConvert.DeserializeObject<SpellCheckResponse>(respons);
 
@@ -350,7 +350,7 @@ namespace Jalrelix.EPiServer.Statistics
 
         public SpellCheckResponse GetSpellCheck(string query, string tag)
         {
-            var url = ReadUrl + "/spellcheck?query=" + query + "&tags=" + tag;
+            var url = ReadUrl + "/spellcheck?query=" + Uri.EscapeDataString(query) + "&tags=" + tag;
             var respons = ExecuteRequest(url, "GET");
             var response = JsonConvert.DeserializeObject<SpellCheckResponse>(respons);
 
@@ -395,12 +395,14 @@ namespace Jalrelix.EPiServer.Statistics
             request.Timeout = 3000;
             request.ContentLength = 0;
 
-            var response = request.GetResponse();
-            var dataStream = response.GetResponseStream();
-            var reader = new StreamReader(dataStream);
-            var json = reader.ReadToEnd();
+            using (var response = request.GetResponse())
+            using (var dataStream = response.GetResponseStream())
+            using (var reader = new StreamReader(dataStream))
+            {
+                var json = reader.ReadToEnd();
 
-            return json;
+                return json;
+            }
         }
     }
 
