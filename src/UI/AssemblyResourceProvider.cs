@@ -18,7 +18,7 @@ namespace Jalrelix.EPiServer.UI
         private bool IsAppResourcePath(string virtualPath)
         {
             var checkPath = VirtualPathUtility.ToAppRelative(virtualPath);
-            return checkPath.StartsWith("~/Jalrelix/", StringComparison.InvariantCultureIgnoreCase);
+            return checkPath.StartsWith("~/Jalrelix/", StringComparison.InvariantCultureIgnoreCase) && checkPath.Split('/').Length > 3;
         }
  
         public override bool FileExists(string virtualPath)

@@ -242,7 +242,7 @@ namespace Jalrelix.EPiServer.UI.Controllers
                 return RedirectToAction("SpellCheck");
             }
             var model = CreateSpellCheckModel(1);
-            return PartialView("~/Jalrelix/Jalrelix.EPiServer.dll/Jalrelix.EPiServer.UI.Views.Optimizations.SpellCheck.aspx", model);
+            return View("~/Jalrelix/Jalrelix.EPiServer.dll/Jalrelix.EPiServer.UI.Views.Optimizations.SpellCheck.aspx", model);
         }
 
 
