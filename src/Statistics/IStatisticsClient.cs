@@ -50,14 +50,14 @@ namespace Jalrelix.EPiServer.Statistics
         /// <summary>
         /// Removal takes the id of a stored entry, not its phrase.
         /// </summary>
-        StatsResponse RemoveEditorialAutoComplete(string Id);
+        StatsResponse RemoveEditorialAutoComplete(string id);
         DidYouMeanResponse GetDidYouMean(string query);
         StatsResponse InsertEditorialDidYouMean(string query, string suggestion, int priority);
-        StatsResponse RemoveEditorialDidYouMean(string Id);
+        StatsResponse RemoveEditorialDidYouMean(string id);
         DidYouMeanResponse ListDidYouMean(int from, int size);
         SpellCheckResponse GetSpellCheck(string query);
         SpellCheckResponse GetSpellCheck(string query, string tag);
-        StatsResponse InsertEditorialSpellCheck(string query, int priority);
+        StatsResponse InsertEditorialSpellCheck(string suggestion, int priority);
         SpellCheckResponse ListSpellCheck(int from, int size);
         StatsResponse RemoveEditorialSpellCheck(string id);
     }
