@@ -34,15 +34,15 @@ namespace Jalrelix.EPiServer.UI
             // Menu entries are only offered when this assembly is loaded as a shell module and
             // there is a current HTTP request to read the user from.
             if (this.IsRegisteredAsModule() &&
-                ObjectExtensions.IsNotNull(HttpContext.Current))
+                HttpContext.Current.IsNotNull())
             {
                 IPrincipal currentUser = HttpContext.Current.User;
-                if (ObjectExtensions.IsNotNull(currentUser) && (currentUser.IsInRole("WebAdmins") ||
-                                                                currentUser.IsInRole("Administrators") ||
-                                                                currentUser.IsInRole("SearchAdmins")))
+                if (currentUser.IsNotNull() && (currentUser.IsInRole("WebAdmins") ||
+                                            currentUser.IsInRole("Administrators") ||
+                                            currentUser.IsInRole("SearchAdmins")))
                 {
                     // Resolved once and shared by the three UrlHelper instances below.
-                    RequestContext requestContext = this.getRequest.Invoke();
+                    RequestContext requestContext = this.getRequest();
 
                     // Parent section; the three items below nest under its path "/global/jalrelix".
                     yield return new SectionMenuItem("Jalrelix", "/global/jalrelix");

@@ -17,7 +17,6 @@ using Jalrelix.Api.Querying.Queries;
 using Jalrelix.EPiServer.UI.Models;
 using Jalrelix.Helpers;
 using Jalrelix.Helpers.Reflection;
-using TypeExtensions = Jalrelix.Helpers.Reflection.TypeExtensions;
 using Filter = Jalrelix.Api.Querying.Filter;
 
 namespace Jalrelix.EPiServer.UI.Controllers
@@ -39,7 +38,7 @@ namespace Jalrelix.EPiServer.UI.Controllers
 
 			// Every concrete type implementing IIndexOverviewModule in the shell module assemblies
 			// adds its own part and embedded resources to the page, each type once.
-			var types = TypeExtensions.Concrete(shellModules.GetModuleAssemblies().AssignableTo<IIndexOverviewModule>().ToList()).Distinct().ToList();
+			var types = shellModules.GetModuleAssemblies().AssignableTo<IIndexOverviewModule>().ToList().Concrete().Distinct().ToList();
 
 			model.EmbeddedCssResources.Add(new EmbeddedResource(typeof (IndexOverviewController), "Jalrelix.EPiServer.UI.Styles.jalrelix.css"));
 			model.EmbeddedJavascriptResources.Add(new EmbeddedResource(typeof (IndexOverviewController), "Jalrelix.EPiServer.UI.Scripts.overview.js"));
@@ -179,7 +178,7 @@ namespace Jalrelix.EPiServer.UI.Controllers
 			// Interpreters are found again and created anew on every call, one instance per
 			// concrete type.
 			List<IDocumentInterpreter> documentInterpreters =
-				Jalrelix.Helpers.Reflection.AssemblyExtensions.AssembliesWithReferenceToAssemblyOf<IndexOverviewController>(new AppDomainAssemblyLocator())
+				new AppDomainAssemblyLocator().AssembliesWithReferenceToAssemblyOf<IndexOverviewController>()
 					.AssignableTo<IDocumentInterpreter>()
 					.Where(x => !x.IsAbstract)
 					.Distinct()
@@ -187,7 +186,7 @@ namespace Jalrelix.EPiServer.UI.Controllers
 					.OfType<IDocumentInterpreter>().ToList();
 			var documentResult = new List<IndexDocument>();
 			// Numbering continues across pages, so the first hit on page 2 is number 26.
-			int documentResultNumber = ((pageIndex*ExplorePageSize) + 1);
+			int documentResultNumber = pageIndex*ExplorePageSize + 1;
 			foreach (var searchHit in result.Hits) {
 				var jsonDocument = SyntaxHighlightJson(searchHit.Document.ToString(Formatting.Indented));
 				IndexDocument document = new IndexDocument(searchHit, documentResultNumber, jsonDocument);

@@ -108,7 +108,7 @@ namespace Jalrelix.EPiServer.UI.Controllers
 		{
 			var client = StatisticsClient.CreateFromConfig();
 			// Adding a day makes the end date inclusive.
-			var topQueries = client.GetTopQueries(@from, to.AddDays(1), 15);
+			var topQueries = client.GetTopQueries(from, to.AddDays(1), 15);
 			int highestTopQuery = 0;
 			if (topQueries.Hits.Any()) {
 				highestTopQuery = topQueries.Hits.Max(x => x.Count);
@@ -117,7 +117,7 @@ namespace Jalrelix.EPiServer.UI.Controllers
 			{
 				Query = x.Query,
 				Count = x.Count,
-				NumberComparedToMax = Convert.ToInt32(Math.Round((x.Count * 50d / highestTopQuery)))
+				NumberComparedToMax = Convert.ToInt32(Math.Round(x.Count * 50d / highestTopQuery))
 			});
 			return Json(model, JsonRequestBehavior.AllowGet);
 		}
@@ -125,7 +125,7 @@ namespace Jalrelix.EPiServer.UI.Controllers
 		public ActionResult ZeroHitsQueries(DateTime from, DateTime to)
 		{
 			var client = StatisticsClient.CreateFromConfig();
-			var zeroHitQueries = client.GetNullQueries(@from, to.AddDays(1), 15);
+			var zeroHitQueries = client.GetNullQueries(from, to.AddDays(1), 15);
 			int highestZeroHitQuery = 0;
 			if (zeroHitQueries.Hits.Any()) {
 				highestZeroHitQuery = zeroHitQueries.Hits.Max(x => x.Count);
@@ -134,7 +134,7 @@ namespace Jalrelix.EPiServer.UI.Controllers
 			{
 				Query = x.Query,
 				Count = x.Count,
-				NumberComparedToMax = Convert.ToInt32(Math.Round((x.Count * 50d / highestZeroHitQuery)))
+				NumberComparedToMax = Convert.ToInt32(Math.Round(x.Count * 50d / highestZeroHitQuery))
 			});
 			return Json(model, JsonRequestBehavior.AllowGet);
 		}

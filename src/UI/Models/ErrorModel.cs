@@ -17,7 +17,7 @@ namespace Jalrelix.EPiServer.UI.Models
         {
             this.Header = header;
             this.Description = description;
-            if (ObjectExtensions.IsNotNull(exception))
+            if (exception.IsNotNull())
             {
                 // Builds HTML from the exception type, message and stack trace, turning newlines
                 // into line breaks. The message and trace are HTML-encoded first.
