@@ -38,8 +38,8 @@ namespace Jalrelix.EPiServer.UI
             {
                 IPrincipal currentUser = HttpContext.Current.User;
                 if (currentUser.IsNotNull() && (currentUser.IsInRole("WebAdmins") ||
-                                            currentUser.IsInRole("Administrators") ||
-                                            currentUser.IsInRole("SearchAdmins")))
+                                                currentUser.IsInRole("Administrators") ||
+                                                currentUser.IsInRole("SearchAdmins")))
                 {
                     // Resolved once and shared by the three UrlHelper instances below.
                     RequestContext requestContext = this.getRequest();
